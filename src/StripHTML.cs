@@ -47,14 +47,14 @@ class HTML2text {
 				stripped = Regex.Replace(stripped, @"<( )*script([^>])*>","<script>", RegexOptions.IgnoreCase);
 				stripped = Regex.Replace(stripped, @"(<( )*(/)( )*script( )*>)", "</script>", RegexOptions.IgnoreCase);
 	
-				stripped = Regex.Replace(stripped, @"(<script>)([^(<script>\.</script>)])*(</script>)", string.Empty, RegexOptions.IgnoreCase);
+				stripped = Regex.Replace(stripped, @"(<script>).*?(</script>)", string.Empty, RegexOptions.IgnoreCase);
 	
 				stripped = Regex.Replace(stripped, @"<( )*style([^>])*>","<style>", RegexOptions.IgnoreCase);
 				stripped = Regex.Replace(stripped, @"(<( )*(/)( )*style( )*>)", "</style>", RegexOptions.IgnoreCase);
 	
-				// Greedy like the head rule: everything between the first <style> and the last
-				// </style> is dropped.
-				stripped = Regex.Replace(stripped, @"(<style>).*(</style>)", string.Empty, RegexOptions.IgnoreCase);
+				// Lazy, unlike the head rule: each style element is dropped alone, so text between
+				// two of them stays.
+				stripped = Regex.Replace(stripped, @"(<style>).*?(</style>)", string.Empty, RegexOptions.IgnoreCase);
 	
 				// Keeps only the decimal value of these specific text inputs, for example
 				// value='12.5' leaves 12.5.
@@ -110,14 +110,11 @@ class HTML2text {
 	
 				string verticalTabs = "\r\r\r";
 				string tabTabTabs = "\t\t\t\t\t";
-				// Each pass widens the pattern by one character, so runs of three or more carriage
+				// Each pass shortens the longer runs again, so runs of three or more carriage
 				// returns end up as two and runs of five or more tabs end up as four.
 				for(int i = 0; i < stripped.Length; i++) {
 					stripped = stripped.Replace(verticalTabs, "\r\r");
 					stripped = stripped.Replace(tabTabTabs, "\t\t\t\t");
-
-					verticalTabs = verticalTabs + "\r";
-					tabTabTabs = tabTabTabs + "\t";
 				}
 	
 				return stripped;

@@ -29,6 +29,19 @@ public class HTML2textTests {
 	}
 
 	[Fact]
+	public void RemovesEachScriptAndStyleAlone() {
+		string html = "<p>a</p><script>var x = 1;</script><p>b</p><SCRIPT type='x'>y();</ script><p>c</p>"
+			+ "<style>.a{}</style><p>Intro</p><div><style>.b{}</style>Content</div>";
+		Assert.Equal("\ra\rb\rc\rIntro\rContent", Convert(html));
+	}
+
+	[Fact]
+	public void CutsTabRunsToFour() {
+		string html = "<table><tr><td>A</td><td></td><td></td><td></td><td></td><td></td><td>B</td></tr></table>";
+		Assert.Equal("\rA\t\t\t\tB", Convert(html));
+	}
+
+	[Fact]
 	public void OtherArgumentCountsWriteNothing() {
 		string dir = Directory.CreateTempSubdirectory().FullName;
 		string input = Path.Combine(dir, "page.html");

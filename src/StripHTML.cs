@@ -112,7 +112,7 @@ class HTML2text {
 				string tabTabTabs = "\t\t\t\t\t";
 				// Each pass shortens the longer runs again, so runs of three or more carriage
 				// returns end up as two and runs of five or more tabs end up as four.
-				for(int i = 0; i < stripped.Length; i++) {
+				while(stripped.Contains(verticalTabs) || stripped.Contains(tabTabTabs)) {
 					stripped = stripped.Replace(verticalTabs, "\r\r");
 					stripped = stripped.Replace(tabTabTabs, "\t\t\t\t");
 				}

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Xunit;
 
 public class HTML2textTests {
@@ -26,6 +28,11 @@ public class HTML2textTests {
 			+ "<table><tr><td>A</td><td>B</td></tr></table>\n"
 			+ "</body>\n</html>\n";
 		Assert.Equal("\rFirst paragraph here (c) 2024\rLine one\rLine two <b> Tom Jerry\rOne\rTwo\rA\tB  ", Convert(html));
+
+		string paragraph = "<p>An ordinary paragraph of a long page.</p>";
+		Task<string> longPage = Task.Run(() => Convert(string.Concat(Enumerable.Repeat(paragraph, 20000))));
+		Assert.True(longPage.Wait(TimeSpan.FromSeconds(20)));
+		Assert.Equal(string.Concat(Enumerable.Repeat("\rAn ordinary paragraph of a long page.", 20000)), longPage.Result);
 	}
 
 	[Fact]

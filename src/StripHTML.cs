@@ -110,7 +110,7 @@ class HTML2text {
 	
 				string verticalTabs = "\r\r\r";
 				string tabTabTabs = "\t\t\t\t\t";
-				// Each pass shortens the longer runs again, so runs of three or more carriage
+				// Passes repeat until no longer run is left, so runs of three or more carriage
 				// returns end up as two and runs of five or more tabs end up as four.
 				while(stripped.Contains(verticalTabs) || stripped.Contains(tabTabTabs)) {
 					stripped = stripped.Replace(verticalTabs, "\r\r");

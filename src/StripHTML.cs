@@ -108,13 +108,13 @@ class HTML2text {
 				stripped = Regex.Replace(stripped, @"(\r) ", "\r", RegexOptions.IgnoreCase);
 				stripped = Regex.Replace(stripped, @"( )*\r", "\r", RegexOptions.IgnoreCase);
 	
-				string verticalTabs = "\r\r\r";
-				string tabTabTabs = "\t\t\t\t\t";
+				string threeCarriageReturns = "\r\r\r";
+				string fiveTabs = "\t\t\t\t\t";
 				// Passes repeat until no longer run is left, so runs of three or more carriage
 				// returns end up as two and runs of five or more tabs end up as four.
-				while(stripped.Contains(verticalTabs) || stripped.Contains(tabTabTabs)) {
-					stripped = stripped.Replace(verticalTabs, "\r\r");
-					stripped = stripped.Replace(tabTabTabs, "\t\t\t\t");
+				while(stripped.Contains(threeCarriageReturns) || stripped.Contains(fiveTabs)) {
+					stripped = stripped.Replace(threeCarriageReturns, "\r\r");
+					stripped = stripped.Replace(fiveTabs, "\t\t\t\t");
 				}
 	
 				return stripped;

@@ -110,7 +110,7 @@ class HTML2text {
 	
 				string threeCarriageReturns = "\r\r\r";
 				string fiveTabs = "\t\t\t\t\t";
-				// Passes repeat until no longer run is left, so runs of three or more carriage
+				// Passes repeat until no such run is left, so runs of three or more carriage
 				// returns end up as two and runs of five or more tabs end up as four.
 				while(stripped.Contains(threeCarriageReturns) || stripped.Contains(fiveTabs)) {
 					stripped = stripped.Replace(threeCarriageReturns, "\r\r");
